@@ -1,0 +1,87 @@
+namespace PRINETOR.Web.Mvc
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Reflection;
+    using System.Text;
+
+    /// <summary>
+    /// Wraps one marked controller action and renders its JavaScript stub text.
+    /// </summary>
+    internal class LogicalMethod
+    {
+        private MethodInfo _method;
+
+        public LogicalMethod(MethodInfo method)
+        {
+            this._method = method;
+
+            this.Name = method.Name;
+            // The full type name is used, including any "Controller" suffix, and becomes part of
+            // the JavaScript member names.
+            this.ControllerName = method.DeclaringType.Name;
+            this.Parameters = new List<ParameterInfo>(method.GetParameters());
+        }
+
+        public string Name { get; private set; }
+        public string ControllerName { get; private set; }
+        public IList<ParameterInfo> Parameters { get; private set; }
+
+        public string GetStaticContent()
+        {
+            var paramDefination = new StringBuilder();
+            var innerDefination = new StringBuilder();
+
+            GetParameterDefination(paramDefination, innerDefination);
+
+            // The static stub forwards to the instance method named Controller_Method with the
+            // same argument list.
+            return "PageMethods." + ControllerName + "." + Name + "(" + paramDefination.ToString() + "){ \r\n" +
+                   "         PageMethods.instance." + ControllerName + "_" + Name + "(" + paramDefination.ToString() + "); \r\n }";
+        }
+
+        public string GetPrototypeContent()
+        {
+            var paramDefination = new StringBuilder();
+            var innerDefination = new StringBuilder();
+
+            GetParameterDefination(paramDefination, innerDefination);
+
+            return "PageMethods.prototype." + ControllerName + "_" + Name + " = function(" + paramDefination.ToString() + "){ \r\n" +
+                   "    this.invoke('" + ControllerName + "','" + Name + "'," + innerDefination.ToString() + ") \r\n}";
+        }
+
+        /// <summary>
+        /// Builds the JavaScript parameter list and the matching object literal. Example: for (id,
+        /// name) the list is "url,id,name" followed by the callback arguments. The literal is
+        /// "{id:id,name:name},onSucess:onSucess, ...".
+        /// </summary>
+        private void GetParameterDefination(StringBuilder paramDefination, StringBuilder innerDefination)
+        {
+            paramDefination.Clear();
+            innerDefination.Clear();
+
+            paramDefination.Append("url,");
+            innerDefination.Append("{");
+
+            foreach (var parameter in Parameters)
+            {
+                paramDefination.Append(parameter.Name);
+                innerDefination.Append(parameter.Name + ":" + parameter.Name);
+
+                // IndexOf finds the first equal entry, so the separator rule relies on each
+                // ParameterInfo appearing only once.
+                if (Parameters.IndexOf(parameter) != Parameters.Count - 1)
+                {
+                    paramDefination.Append(",");
+                    innerDefination.Append(",");
+                }
+            }
+
+            innerDefination.Append("},");
+            paramDefination.Append("onSucess, onFailed, scope, timeout,verb, headers");
+            innerDefination.Append("onSucess:onSucess, onFailed:onFailed, scope:scope, timeout:timeout,verb:verb, headers:headers");
+        }
+    }
+}

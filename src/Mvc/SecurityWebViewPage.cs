@@ -1,0 +1,115 @@
+namespace PRINETOR.Web.Mvc
+{
+    using PRINETOR.Web.Session;
+    using PRINETOR.Web.UrlRewriter;
+    using System;
+    using System.Text;
+    using System.Text.RegularExpressions;
+    using System.Web;
+    using System.Web.Mvc;
+    using System.Web.Script.Serialization;
+    using System.Web.UI;
+    using System.Web.WebPages;
+
+    public abstract class SecurityWebViewPage : WebViewPage
+    {
+        private const string SESSION_STATE_KEY_HIDDEN_INPUT = "<input type='hidden' id='{0}' name='{0}' value='{1}' />";
+        private CookieScriptValidator _validator;
+        private bool isRendered = false;
+
+        /// <summary>
+        /// Renders the whole page and then inserts the script block just before the first closing
+        /// body tag. Partial output without a body tag is left unchanged.
+        /// </summary>
+        public override void ExecutePageHierarchy()
+        {
+            base.ExecutePageHierarchy();
+
+            string content = Output.ToString();
+            var rgx = new Regex("</body>", RegexOptions.IgnoreCase);
+            string scriptUrl;
+            var scriptBlock = new StringBuilder();
+
+            if (!rgx.IsMatch(content))
+            {
+                return;
+            }
+
+            TemplateUrlRewriter.RegisterUrlFilters(this.Context, new Type[] { typeof(CSSTagUrlRewriter) 
+                                                                            , typeof(JavaScriptTagUrlRewriter) 
+                                                                            , typeof(MethodExtensionUrlRewriter)});
+
+            // _validator is set in InitializePage, which has to run before this.
+            if (((sHttpApplication)this.Context.ApplicationInstance).NeedSessionValidation)
+            {
+                scriptUrl = ServerHelper.GetApplicationPath(Request) + "/ssplresources.axd?q=817F337A-6737-4B40-9FCC-C7B4A202D59E";
+                scriptBlock.AppendLine("<script type='text/javascript' src='" + scriptUrl + "'></script>");
+                scriptBlock.AppendLine("<script>");
+                scriptBlock.AppendLine(_validator.WriteScriptFunction());
+                scriptBlock.AppendLine("</script>");
+            }
+
+            if (sHttpApplication.SessionValidationTokenGenerated)
+            {
+                // The session must hold the token under "__sessionTokenKey__" once the token is
+                // flagged as generated.
+                scriptBlock.AppendLine(string.Format(SESSION_STATE_KEY_HIDDEN_INPUT, "__ssplstatickey", Session["__sessionTokenKey__"]));
+            }
+
+            if (PageMethodReflector.LogicalMethodCount > 0)
+            {
+                scriptUrl = ServerHelper.GetApplicationPath(Request) + "/ssplresources.axd?q=112ECE72-EF1E-4EE1-8D35-7122BF17204A";
+                scriptBlock.AppendLine("<script type='text/javascript' src='" + scriptUrl + "'></script>");
+            }
+
+            if (scriptBlock.Length == 0)
+            {
+                scriptBlock = null;
+                return;
+            }
+
+            string scripts = scriptBlock.ToString();
+
+            Response.Clear();
+            // Every matching body tag gets the scripts, because Regex.Replace replaces all
+            // matches.
+            Response.Write(rgx.Replace(content, match => scripts + match.Value));
+            // Response.End stops the request after the rewritten output has been written, so the
+            // original buffer is never sent as well.
+            Response.End();
+            scriptBlock = null;
+        }
+
+        protected override void InitializePage()
+        {
+            base.InitializePage();
+
+            this._validator = new CookieScriptValidator("_ssTimer_", "_ssInfo_");
+            sHttpApplication ssApp = (sHttpApplication)this.Context.ApplicationInstance;
+
+            if (!ssApp.NeedSessionValidation)
+            {
+                return;
+            }
+
+            ssApp.FireSessionFillingHandler(this._validator);
+
+            // The renderer can be invoked more than once; isRendered makes sure the cookies are
+            // written only once per page.
+            sHttpApplication.RegisterCookiesRenderer(this.Context, () =>
+            {
+                if (this.isRendered)
+                {
+                    return;
+                }
+
+                this._validator.Render(this.Response);
+                this.isRendered = true;
+            });
+        }
+    }
+
+    public abstract class SecurityWebViewPage<TModel> : SecurityWebViewPage
+    {
+    }
+}
