@@ -19,7 +19,7 @@ namespace PRINETOR.Web.Configuration
             set { base[ConfigConstant.PROPERTY_TRACE] = value; }
         }
 
-        [ConfigurationProperty(ConfigConstant.PROPERTY_TRACELIST_MAXLIMIT)]
+        [ConfigurationProperty(ConfigConstant.PROPERTY_TRACELIST_MAXLIMIT, DefaultValue = 2000)]
         [DefaultSettingValue("2000")]
         public int TraceQueueLimit
         {

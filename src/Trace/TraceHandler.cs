@@ -88,8 +88,8 @@ namespace PRINETOR.Web.Trace
             // Makes later reads of the query string go through ASP.NET request validation, which
             // throws on input that looks dangerous.
             req.ValidateInput();
-            // Only the presence of "clear" matters, not its value; "?clear" and "?clear=0" both
-            // reset the traces.
+            // Only the presence of "clear" matters, not its value; "?clear=1" and "?clear=0" both
+            // reset the traces (a bare "?clear" is a value without a name, so it does not).
             bool clear = (req.QueryString["clear"] != null);
             if (clear)
             {
