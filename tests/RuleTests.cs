@@ -35,6 +35,21 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void PageMethodStubsAreFunctionsWithSeparateArguments()
+        {
+            var method = new PRINETOR.Web.Mvc.LogicalMethod(typeof(RuleTests).GetMethod("Add", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
+            Assert.StartsWith("PageMethods.RuleTests.Add = function(url,first,second,onSucess, onFailed,", method.GetStaticContent());
+            Assert.Contains("PageMethods.instance.RuleTests_Add(url,first,second,onSucess, onFailed,", method.GetStaticContent());
+            Assert.StartsWith("PageMethods.prototype.RuleTests_Add = function(url,first,second,onSucess, onFailed,", method.GetPrototypeContent());
+            Assert.Contains("this.invoke('RuleTests','Add',{first:first,second:second},onSucess, onFailed, scope, timeout,verb, headers)", method.GetPrototypeContent());
+        }
+
+        private static int Add(int first, int second)
+        {
+            return first + second;
+        }
+
+        [Fact]
         public void ContentTypeReadsMediaTypeAndAction()
         {
             Assert.True(ContentType.MatchesBase("Application/SOAP+xml ; charset=utf-8", "application/soap+xml"));

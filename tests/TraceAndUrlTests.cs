@@ -27,6 +27,7 @@ namespace Security.Tests
             string logs = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../example/Web/App_Data/trace");
             int logged = Directory.Exists(logs) ? Directory.GetFiles(logs).Length : 0;
 
+            _client.GetAsync(_url + "/web/Home/Index").Wait();
             for (int i = 1; i <= 7; i++)
             {
                 _client.GetAsync(_url + "/web/?n=" + i).Wait();
@@ -37,7 +38,7 @@ namespace Security.Tests
             MatchCollection ids = Regex.Matches(list, "strace.axd\\?id=([0-9a-f]+)");
             Assert.Equal(5, ids.Count);
             Assert.Equal(5, Regex.Matches(list, "<td>/web/</td><td>200</td><td>GET</td>").Count);
-            Assert.Equal(logged + 7, Directory.GetFiles(logs).Length);
+            Assert.Equal(logged + 8, Directory.GetFiles(logs).Length);
 
             string oldest = Regex.Replace(_client.GetAsync(_url + "/web/strace.axd?id=" + ids[0].Groups[1].Value).Result.Body(), "\\s", "");
             Assert.Contains("<h2>HeadersCollection</h2>", oldest);

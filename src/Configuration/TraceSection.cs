@@ -54,8 +54,9 @@ namespace PRINETOR.Web.Configuration
 
         public string GetPhysicalTraceLogPath()
         {
-            // Requires a current HTTP request, because HttpContext.Current is null outside one.
-            return HttpContext.Current.ApplicationInstance.Server.MapPath(this.TraceLogPath);
+            // Requires a current HTTP request, because HttpContext.Current is null outside one. A
+            // relative path is taken from the application root.
+            return HttpContext.Current.ApplicationInstance.Server.MapPath(VirtualPathUtility.Combine("~/", this.TraceLogPath));
         }
 
         /// <summary>

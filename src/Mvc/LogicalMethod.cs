@@ -37,7 +37,7 @@ namespace PRINETOR.Web.Mvc
 
             // The static stub forwards to the instance method named Controller_Method with the
             // same argument list.
-            return "PageMethods." + ControllerName + "." + Name + "(" + paramDefination.ToString() + "){ \r\n" +
+            return "PageMethods." + ControllerName + "." + Name + " = function(" + paramDefination.ToString() + "){ \r\n" +
                    "         PageMethods.instance." + ControllerName + "_" + Name + "(" + paramDefination.ToString() + "); \r\n }";
         }
 
@@ -55,7 +55,7 @@ namespace PRINETOR.Web.Mvc
         /// <summary>
         /// Builds the JavaScript parameter list and the matching object literal. Example: for (id,
         /// name) the list is "url,id,name" followed by the callback arguments. The literal is
-        /// "{id:id,name:name},onSucess:onSucess, ...".
+        /// "{id:id,name:name}" followed by the same callback arguments.
         /// </summary>
         private void GetParameterDefination(StringBuilder paramDefination, StringBuilder innerDefination)
         {
@@ -67,21 +67,20 @@ namespace PRINETOR.Web.Mvc
 
             foreach (var parameter in Parameters)
             {
-                paramDefination.Append(parameter.Name);
+                paramDefination.Append(parameter.Name + ",");
                 innerDefination.Append(parameter.Name + ":" + parameter.Name);
 
                 // IndexOf finds the first equal entry, so the separator rule relies on each
                 // ParameterInfo appearing only once.
                 if (Parameters.IndexOf(parameter) != Parameters.Count - 1)
                 {
-                    paramDefination.Append(",");
                     innerDefination.Append(",");
                 }
             }
 
             innerDefination.Append("},");
             paramDefination.Append("onSucess, onFailed, scope, timeout,verb, headers");
-            innerDefination.Append("onSucess:onSucess, onFailed:onFailed, scope:scope, timeout:timeout,verb:verb, headers:headers");
+            innerDefination.Append("onSucess, onFailed, scope, timeout,verb, headers");
         }
     }
 }

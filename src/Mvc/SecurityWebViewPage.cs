@@ -71,9 +71,8 @@ namespace PRINETOR.Web.Mvc
             string scripts = scriptBlock.ToString();
 
             Response.Clear();
-            // Every matching body tag gets the scripts, because Regex.Replace replaces all
-            // matches.
-            Response.Write(rgx.Replace(content, match => scripts + match.Value));
+            // Only the first matching body tag gets the scripts.
+            Response.Write(rgx.Replace(content, match => scripts + match.Value, 1));
             // Response.End stops the request after the rewritten output has been written, so the
             // original buffer is never sent as well.
             Response.End();
