@@ -16,7 +16,7 @@ namespace PRINETOR.Web.Configuration
         {
         }
         
-        [ConfigurationProperty("Security")]
+        [ConfigurationProperty(ConfigConstant.SECTION_SECURITYSECTION)]
         public SecuritySection Security
         {
             get
@@ -25,7 +25,7 @@ namespace PRINETOR.Web.Configuration
                 {
                     // GetSection returns null for a missing section, and the cast passes that null
                     // through to the fallback.
-                    _security = (SecuritySection)ConfigurationManager.GetSection(this.GetSectionPath("Security"));
+                    _security = (SecuritySection)ConfigurationManager.GetSection(this.GetSectionPath(ConfigConstant.SECTION_SECURITYSECTION));
                     _security = _security ?? SecuritySection.Get();
                 }
 
@@ -33,14 +33,14 @@ namespace PRINETOR.Web.Configuration
             }
         }
         
-        [ConfigurationProperty("Trace")]
+        [ConfigurationProperty(ConfigConstant.SECTION_TRACE)]
         public TraceSection Trace 
         {
             get
             {
                 if (_trace == null)
                 {
-                    _trace = (TraceSection)ConfigurationManager.GetSection(this.GetSectionPath("Trace"));
+                    _trace = (TraceSection)ConfigurationManager.GetSection(this.GetSectionPath(ConfigConstant.SECTION_TRACE));
                     _trace = _trace ?? TraceSection.Get();
                 }
 

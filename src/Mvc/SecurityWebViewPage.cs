@@ -42,7 +42,7 @@ namespace PRINETOR.Web.Mvc
             // _validator is set in InitializePage, which has to run before this.
             if (((sHttpApplication)this.Context.ApplicationInstance).NeedSessionValidation)
             {
-                scriptUrl = ServerHelper.GetApplicationPath(Request) + "/ssplresources.axd?q=817F337A-6737-4B40-9FCC-C7B4A202D59E";
+                scriptUrl = ServerHelper.GetApplicationPath(Request) + "/" + InternalConstants.CONST_SCRIPT_URL_PATH + "?q=" + InternalConstants.CONST_RESOURCE_SCRIPT_RENDER_KEY_SESSIONVALIDATOR;
                 scriptBlock.AppendLine("<script type='text/javascript' src='" + scriptUrl + "'></script>");
                 scriptBlock.AppendLine("<script>");
                 scriptBlock.AppendLine(_validator.WriteScriptFunction());
@@ -51,14 +51,14 @@ namespace PRINETOR.Web.Mvc
 
             if (sHttpApplication.SessionValidationTokenGenerated)
             {
-                // The session must hold the token under "__sessionTokenKey__" once the token is
+                // The session must hold the token under CONST_SESSION_STATE_TOKEN once the token is
                 // flagged as generated.
-                scriptBlock.AppendLine(string.Format(SESSION_STATE_KEY_HIDDEN_INPUT, "__ssplstatickey", Session["__sessionTokenKey__"]));
+                scriptBlock.AppendLine(string.Format(SESSION_STATE_KEY_HIDDEN_INPUT, InternalConstants.CONST_SESSION_STATE_TOKEN_HIDDEN, Session[InternalConstants.CONST_SESSION_STATE_TOKEN]));
             }
 
             if (PageMethodReflector.LogicalMethodCount > 0)
             {
-                scriptUrl = ServerHelper.GetApplicationPath(Request) + "/ssplresources.axd?q=112ECE72-EF1E-4EE1-8D35-7122BF17204A";
+                scriptUrl = ServerHelper.GetApplicationPath(Request) + "/" + InternalConstants.CONST_SCRIPT_URL_PATH + "?q=" + InternalConstants.CONST_RESOURCE_SCRIPT_RENDER_KEY_PAGEMETHODS;
                 scriptBlock.AppendLine("<script type='text/javascript' src='" + scriptUrl + "'></script>");
             }
 
@@ -83,7 +83,7 @@ namespace PRINETOR.Web.Mvc
         {
             base.InitializePage();
 
-            this._validator = new CookieScriptValidator("_ssTimer_", "_ssInfo_");
+            this._validator = new CookieScriptValidator(sHttpApplication.CONST_COOKIENAME_TIMER, sHttpApplication.CONST_COOKIENAME_INFO);
             sHttpApplication ssApp = (sHttpApplication)this.Context.ApplicationInstance;
 
             if (!ssApp.NeedSessionValidation)
