@@ -5,7 +5,7 @@ namespace PRINETOR.Web.Configuration
 
     public class SecuritySection : ConfigurationSection
     {
-        private static SecuritySection _intance;
+        private static SecuritySection _instance;
 
         private SecuritySection()
         { }
@@ -32,14 +32,14 @@ namespace PRINETOR.Web.Configuration
         /// </summary>
         internal static SecuritySection Get()
         {
-            if (_intance == null)
+            if (_instance == null)
             {
-                _intance = new SecuritySection();
-                _intance.NeedAuthentication = true;
-                _intance.NeedSessionValidation = false;
+                _instance = new SecuritySection();
+                _instance.NeedAuthentication = true;
+                _instance.NeedSessionValidation = false;
             }
 
-            return _intance;
+            return _instance;
         }
     }
 }

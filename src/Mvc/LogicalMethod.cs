@@ -30,26 +30,26 @@ namespace PRINETOR.Web.Mvc
 
         public string GetStaticContent()
         {
-            var paramDefination = new StringBuilder();
-            var innerDefination = new StringBuilder();
+            var paramDefinition = new StringBuilder();
+            var innerDefinition = new StringBuilder();
 
-            GetParameterDefination(paramDefination, innerDefination);
+            GetParameterDefinition(paramDefinition, innerDefinition);
 
             // The static stub forwards to the instance method named Controller_Method with the
             // same argument list.
-            return "PageMethods." + ControllerName + "." + Name + " = function(" + paramDefination.ToString() + "){ \r\n" +
-                   "         PageMethods.instance." + ControllerName + "_" + Name + "(" + paramDefination.ToString() + "); \r\n }";
+            return "PageMethods." + ControllerName + "." + Name + " = function(" + paramDefinition.ToString() + "){ \r\n" +
+                   "         PageMethods.instance." + ControllerName + "_" + Name + "(" + paramDefinition.ToString() + "); \r\n }";
         }
 
         public string GetPrototypeContent()
         {
-            var paramDefination = new StringBuilder();
-            var innerDefination = new StringBuilder();
+            var paramDefinition = new StringBuilder();
+            var innerDefinition = new StringBuilder();
 
-            GetParameterDefination(paramDefination, innerDefination);
+            GetParameterDefinition(paramDefinition, innerDefinition);
 
-            return "PageMethods.prototype." + ControllerName + "_" + Name + " = function(" + paramDefination.ToString() + "){ \r\n" +
-                   "    this.invoke('" + ControllerName + "','" + Name + "'," + innerDefination.ToString() + ") \r\n}";
+            return "PageMethods.prototype." + ControllerName + "_" + Name + " = function(" + paramDefinition.ToString() + "){ \r\n" +
+                   "    this.invoke('" + ControllerName + "','" + Name + "'," + innerDefinition.ToString() + ") \r\n}";
         }
 
         /// <summary>
@@ -57,30 +57,30 @@ namespace PRINETOR.Web.Mvc
         /// name) the list is "url,id,name" followed by the callback arguments. The literal is
         /// "{id:id,name:name}" followed by the same callback arguments.
         /// </summary>
-        private void GetParameterDefination(StringBuilder paramDefination, StringBuilder innerDefination)
+        private void GetParameterDefinition(StringBuilder paramDefinition, StringBuilder innerDefinition)
         {
-            paramDefination.Clear();
-            innerDefination.Clear();
+            paramDefinition.Clear();
+            innerDefinition.Clear();
 
-            paramDefination.Append("url,");
-            innerDefination.Append("{");
+            paramDefinition.Append("url,");
+            innerDefinition.Append("{");
 
             foreach (var parameter in Parameters)
             {
-                paramDefination.Append(parameter.Name + ",");
-                innerDefination.Append(parameter.Name + ":" + parameter.Name);
+                paramDefinition.Append(parameter.Name + ",");
+                innerDefinition.Append(parameter.Name + ":" + parameter.Name);
 
                 // IndexOf finds the first equal entry, so the separator rule relies on each
                 // ParameterInfo appearing only once.
                 if (Parameters.IndexOf(parameter) != Parameters.Count - 1)
                 {
-                    innerDefination.Append(",");
+                    innerDefinition.Append(",");
                 }
             }
 
-            innerDefination.Append("},");
-            paramDefination.Append("onSucess, onFailed, scope, timeout,verb, headers");
-            innerDefination.Append("onSucess, onFailed, scope, timeout,verb, headers");
+            innerDefinition.Append("},");
+            paramDefinition.Append("onSucess, onFailed, scope, timeout,verb, headers");
+            innerDefinition.Append("onSucess, onFailed, scope, timeout,verb, headers");
         }
     }
 }

@@ -29,13 +29,13 @@ namespace PRINETOR.Web.Mvc
 
             for (int i = 0; i < assemblies.Length; i++)
             {
-                logicalMethodList.AddRange(GetPageMethosFromType(assemblies[i]));
+                logicalMethodList.AddRange(GetPageMethodsFromAssembly(assemblies[i]));
             }
 
             return logicalMethodList;
         }
 
-        private static IEnumerable<LogicalMethod> GetPageMethosFromType(Assembly assembly)
+        private static IEnumerable<LogicalMethod> GetPageMethodsFromAssembly(Assembly assembly)
         {
             var logicalMethodList = new List<LogicalMethod>();
 
