@@ -112,32 +112,25 @@ namespace PRINETOR.Web.Mvc
                 _logicalMethodList = GetLogicalMethods();
             }
 
-            IEnumerable<LogicalMethod> logicalMethodList = _logicalMethodList;
             var scriptBlockList = new List<string>();
-            string block = "";
-            string parameters = "";
-            string formattedBlock = "";
 
-            foreach (var logicalMethod in logicalMethodList)
+            foreach (var logicalMethod in _logicalMethodList)
             {
-                parameters = "";
+                string parameters = "";
 
                 // Parameter names are quoted but not escaped, so they must stay plain identifiers.
-                for (int i = 0; i < logicalMethod.Parameters.Count(); i++)
+                for (int i = 0; i < logicalMethod.Parameters.Count; i++)
                 {
                     parameters += (parameters == "" ? "" : ",") + "'" + logicalMethod.Parameters[i].Name + "'";
                 }
 
                 // Example: Home.Save(id, name) gives {controller:'Home', method:'Save',
                 // parameters: ['id','name']}.
-                block = "{controller:'" + logicalMethod.ControllerName + "', method:'" + logicalMethod.Name + "', parameters: [" + parameters + "]}";
-                scriptBlockList.Add(block);
+                scriptBlockList.Add("{controller:'" + logicalMethod.ControllerName + "', method:'" + logicalMethod.Name + "', parameters: [" + parameters + "]}");
             }
 
             // Even with no methods this still emits an empty array and the addMethods call.
-            formattedBlock = "var pageMethodsData=[" + string.Join(",", scriptBlockList.ToArray()) + "];" + Environment.NewLine + Environment.NewLine + "    PageMethods.addMethods(pageMethodsData);";
-
-            return formattedBlock;
+            return "var pageMethodsData=[" + string.Join(",", scriptBlockList) + "];" + Environment.NewLine + Environment.NewLine + "    PageMethods.addMethods(pageMethodsData);";
         }
     }
 }

@@ -64,7 +64,6 @@ namespace PRINETOR.Web.Mvc
 
             if (scriptBlock.Length == 0)
             {
-                scriptBlock = null;
                 return;
             }
 
@@ -76,7 +75,6 @@ namespace PRINETOR.Web.Mvc
             // Response.End stops the request after the rewritten output has been written, so the
             // original buffer is never sent as well.
             Response.End();
-            scriptBlock = null;
         }
 
         protected override void InitializePage()
